@@ -37,7 +37,7 @@ public class ElectricMinigamePlayer : MonoBehaviour
         Vector3 moveVector = Vector3.zero;
 
         moveVector.x = Input.GetAxis("Horizontal");
-        moveVector.z = Input.GetAxis("Vertical");
+        moveVector.y = Input.GetAxis("Vertical");
 
         if (moveVector.magnitude > 1f) {
             moveVector.Normalize();
@@ -66,3 +66,6 @@ public class ElectricMinigamePlayer : MonoBehaviour
         }
     }
 }
+
+public delegate void ElectricMinigamePlayerActionEnter(GameObject obj);
+public delegate void ElectricMinigamePlayerTouch();

@@ -170,6 +170,7 @@ public class LevelManager : MonoBehaviour
     /// </summary>
     private void startTimer (float delay, float timeScale = 1f)
     {
+        CancelInvoke("tickDay");
         Time.timeScale = timeScale;
         InvokeRepeating("tickDay", 0.0f, delay);
         pauseAllAnimations(false);
@@ -577,3 +578,7 @@ public class LevelManager : MonoBehaviour
     }
 
 }
+
+public enum SpeedGame { Pause, Normal, Fast }
+public delegate void LevelManagerTickDelegate();
+public delegate void LevelManagerChangeSpeedDelegate(bool paused);

@@ -174,3 +174,7 @@ public class Man : MonoBehaviour {
 		manEndAnimation(this);
 	}
 }
+
+public enum TypeMan { none, virus, infected, processingInfecting, autoInfecting, healthing }
+public delegate void ManDestroy(Man man);
+public delegate void ManEndAnimation(Man man);

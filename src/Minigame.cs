@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using HackmeGameUtils;
 
 /// <summary>
 /// Base countdown for every minigame. It reports the outcome through the three callbacks with the
@@ -156,3 +157,6 @@ public class Minigame : MonoBehaviour {
         animator.SetBool("isLose", false);
     }
 }
+
+public enum MinigameType { Electric, Logic, Tapper }
+public delegate void MinigameEnd(GameObject house, MinigameType type);

@@ -211,3 +211,5 @@ public class NodeLogicMinigame : MonoBehaviour
         }
     }
 }
+
+public enum RuleLogicMinigameType { AND, OR, NOT, SIMPLE }

@@ -37,11 +37,10 @@ public class Settings : MonoBehaviour {
 	}
 
 	private void updateSoundImage () {
-		// The sprite fields are swapped: unmuted is shown while muted.
 		if (SoundManager.SharedManager.Muted) {
-			volumeButton.GetComponent<UnityEngine.UI.Image>().sprite = unmuted;
-		} else {
 			volumeButton.GetComponent<UnityEngine.UI.Image>().sprite = muted;
+		} else {
+			volumeButton.GetComponent<UnityEngine.UI.Image>().sprite = unmuted;
 		}
 	}
 

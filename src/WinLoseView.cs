@@ -51,7 +51,7 @@ public class WinLoseView : MonoBehaviour {
 		
 		// The shared level is cleared before the menu scene loads.
 		Models.Level.CurrentLevel = null;
-		StartCoroutine(CalvitraGameUtils.Utils.loadScene("LevelMenu", false));
+		StartCoroutine(HackmeGameUtils.Utils.loadScene("LevelMenu", false));
 		
 	}
 
@@ -79,3 +79,5 @@ public class WinLoseView : MonoBehaviour {
 
 
 }
+
+public delegate void RestartLevel();

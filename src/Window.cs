@@ -31,3 +31,5 @@ public class Window : MonoBehaviour {
 		}
 	}
 }
+
+public delegate void WindowInfectAnimationEnd(int houseIndex, int windowIndex, bool isHealthing);

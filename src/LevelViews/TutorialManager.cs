@@ -87,7 +87,7 @@ namespace LevelViews {
 
 		protected virtual void setup () {
 			textTutorialObject = tutorialObject.transform.Find("TextTutorial").gameObject;
-			backgroundMask = CalvitraGameUtils.Utils.childrenGameObjects(tutorialObject.transform.parent.gameObject).Find(obj => obj.name == "ShadowTutorial");
+			backgroundMask = HackmeGameUtils.Utils.childrenGameObjects(tutorialObject.transform.parent.gameObject).Find(obj => obj.name == "ShadowTutorial");
 			backgroundMask.SetActive(false);
 			textTutorial = textTutorialObject.GetComponent<Text>();
 			parentRectTransform = tutorialObject.transform.parent.gameObject.GetComponent<RectTransform>();

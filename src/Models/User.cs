@@ -1,0 +1,11 @@
+using System;
+
+namespace Models
+{
+    [Serializable]
+    public class User
+    {
+        public Level lastLevelData;
+        public int countBitcoins;
+    }
+}
