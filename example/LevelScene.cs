@@ -100,7 +100,7 @@ public static class LevelScene
         man.SetActive(false);
         pooler.GetComponent<MenPooler>().objectToPool = man;
 
-        buildCanvas(houses);
+        buildCanvas();
     }
 
     static void windowObject(string name, GameObject house, float x)
@@ -110,7 +110,7 @@ public static class LevelScene
         events(window, "isHealthing", "endAnimation", 1, 0.5f);
     }
 
-    static void buildCanvas(GameObject houses)
+    static void buildCanvas()
     {
         var canvas = ui("Canvas", null, 0, 0, 20, 20, typeof(Canvas), typeof(LevelUIManager));
         var uiManager = canvas.GetComponent<LevelUIManager>();

@@ -75,6 +75,8 @@ public class Man : MonoBehaviour {
 
 	void OnEnable() {
 		manEndPath = null;
+		manDestroy = null;
+		manEndAnimation = null;
 	}
 
 	/// <summary>

@@ -60,6 +60,17 @@ public class LevelJobTests
     }
 
     [Fact]
+    public void aPooledPhoneInfectedAgainIsCountedOnce()
+    {
+        var manager = Host.start();
+        Host.level.virus.propagation.bluetooth.chance = 100;
+        Host.level.virus.propagation.bluetooth.countAutomatic = 2;
+        Host.level.countPhones = 1000;
+        Host.run(60);
+        Assert.Equal(manager.infectedMen.Distinct().Count(), manager.infectedMen.Count);
+    }
+
+    [Fact]
     public void antivirusHealsWindowsAndMenAndATapTakesAHealingManBack()
     {
         var manager = Host.start();
