@@ -66,7 +66,7 @@ public class ElectricMinigame : Minigame {
 			obj.SetActive(false);
 		}
 		// The game is won once every point has been collected.
-		if (!pointObjects.Exists(x => {bool a = true; return x.activeSelf == a;})) {
+		if (!pointObjects.Exists(x => x.activeSelf)) {
 			endGame(true, false);
 		}
 

@@ -247,7 +247,7 @@ public class LevelManager : MonoBehaviour
         // Taps over UI, while paused, or while another scene is active are ignored.
         if (Utils.isPointerOverUIObject() ||  speedGame == SpeedGame.Pause || SceneManager.GetActiveScene() != this.gameObject.scene) { return; }
 
-		RaycastHit2D hit = Physics2D.Raycast (Camera.main.ScreenToWorldPoint ((Vector3)pos), Vector2.zero);
+		RaycastHit2D hit = Physics2D.Raycast (Camera.main.ScreenToWorldPoint (pos), Vector2.zero);
 
 		if (hit.collider != null)
         {

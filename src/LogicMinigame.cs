@@ -54,7 +54,7 @@ public class LogicMinigame : Minigame
         // Propagates from every leaf after clearing, so gates that are true with all inputs off,
         // such as NOT, light up at the start.
         foreach (NodeLogicMinigame node in leafNodes) {
-            node.GetComponent<NodeLogicMinigame>().calculateChangesToRoot();   
+            node.calculateChangesToRoot();   
         }
     }
 
@@ -103,7 +103,7 @@ public class LogicMinigame : Minigame
     }
 
     void updateLastCountLabel() {
-        lastCountLabel.GetComponent<Text>().text = (minCountEnableForWin - currentCountSelected).ToString(); ;
+        lastCountLabel.GetComponent<Text>().text = (minCountEnableForWin - currentCountSelected).ToString();
     }
 
     void setupNode(GameObject nodeObject) {
@@ -114,7 +114,7 @@ public class LogicMinigame : Minigame
         foreach (GameObject child in childNodeGameObjects) {
             child.GetComponent<NodeLogicMinigame>().parents.Add(node);
         }
-        node.childs = (node.childs ?? new List<NodeLogicMinigame>());
+        node.childs = node.childs ?? new List<NodeLogicMinigame>();
         node.childs.AddRange(childNodeGameObjects.Select(obj => obj.GetComponent<NodeLogicMinigame>()).ToList());
         // Root is kept out of ruleNodes, so its gate type is never randomized.
         if (nodeObject != root && node.childs != null && node.childs.Count > 0) {

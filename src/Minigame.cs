@@ -75,7 +75,7 @@ public class Minigame : MonoBehaviour {
         // Fewer seconds the more infected the level is. Example: 40% infected, maximumTime 30,
         // coefficient 1 gives 60 * 30 * 1 / 100 = 18. The result is then clamped to
         // minimumTime..maximumTime.
-        countSeconds = (int)((float)(100 - Models.Level.CurrentLevel.procentInfected()) * maximumTime * Models.Level.CurrentLevel.virus.increaseMinigameCoef() / 100.0f);
+        countSeconds = (int)((100 - Models.Level.CurrentLevel.procentInfected()) * maximumTime * Models.Level.CurrentLevel.virus.increaseMinigameCoef() / 100.0f);
         if (countSeconds < minimumTime) {
             countSeconds = minimumTime;
         }

@@ -45,7 +45,7 @@ public class PasswordMinigame : Minigame
         foreach (GameObject wall in walls) {
             wall.SetActive(true);
             // Random x across the parent's width. Example: width 400 gives -200..200.
-            float width = (wall.transform.parent.gameObject.GetComponent<RectTransform>().rect.size.x);
+            float width = wall.transform.parent.gameObject.GetComponent<RectTransform>().rect.size.x;
             float position = Random.Range(-width / 2, width / 2);
             wall.GetComponent<RectTransform>().anchoredPosition = new Vector2(position, wall.GetComponent<RectTransform>().anchoredPosition.y);
         }
@@ -94,11 +94,7 @@ public class PasswordMinigame : Minigame
         } else {
             animator.SetBool("isLose", true);
         }
-        if (!walls.Exists(x =>
-        {
-            bool check = true;
-            return x.activeSelf == check;
-        }))
+        if (!walls.Exists(x => x.activeSelf))
         {
             endGame(true);
         }

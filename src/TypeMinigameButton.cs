@@ -14,7 +14,7 @@ public class TypeMinigameButton : MonoBehaviour {
 		set {
 			// Tracks a real change so updateView moves the icon only once per change, not on
 			// repeated sets.
-			needToChange = !(isSelected == value);
+			needToChange = isSelected != value;
 			isSelected = value;
 			updateView();
 		}

@@ -46,8 +46,7 @@ namespace LevelViews {
 					// pair per child; a UI object stores its sibling index instead.
 					List<int> prevPos = new List<int>();
 					if (obj.GetComponent<SpriteRenderer>() != null) {
-						int layer = obj.GetComponent<SpriteRenderer>().sortingLayerID;
-						prevPos.Add (layer);
+						prevPos.Add (obj.GetComponent<SpriteRenderer>().sortingLayerID);
 						prevPos.Add (obj.GetComponent<SpriteRenderer>().sortingOrder);
 						int layerNumber = tutorialObject.GetComponentInParent<Canvas>().sortingLayerID;
 						obj.GetComponent<SpriteRenderer>().sortingLayerID = layerNumber;
@@ -61,8 +60,7 @@ namespace LevelViews {
 						}
 					}
 					if (obj.GetComponent<RectTransform>() != null) {
-						int layer = obj.GetComponent<RectTransform>().GetSiblingIndex();
-						prevPos.Add (layer);
+						prevPos.Add (obj.GetComponent<RectTransform>().GetSiblingIndex());
 						// Taking the mask's sibling index places the object just under the mask in
 						// the hierarchy.
 						obj.GetComponent<RectTransform>().SetSiblingIndex(backgroundMask.GetComponent<RectTransform>().GetSiblingIndex());
