@@ -124,19 +124,19 @@ public class Chat : MonoBehaviour {
 		if (Level.CurrentLevel.infectedWindows > 0 || Level.CurrentLevel.infectedPhones > 0) {
 			result.AddRange(mainData.startInfecting);
 		}
-		List<string[]> mssages = new List<string[]>() {mainData.control1, mainData.control2, mainData.control3};
+		List<string[]> messages = new List<string[]>() {mainData.control1, mainData.control2, mainData.control3};
 		// Each upgrade level adds its own tier, so level 2 adds tiers 1 and 2; levels above 3 go
 		// past the three tiers.
 		for (int i = 1; i <= Level.CurrentLevel.virus.profit.control.currentLevel; i++) {
-			result.AddRange(mssages[i-1]);
+			result.AddRange(messages[i-1]);
 		}
-		mssages = new List<string[]>() {mainData.spam1, mainData.spam2, mainData.spam3};
+		messages = new List<string[]>() {mainData.spam1, mainData.spam2, mainData.spam3};
 		for (int i = 1; i <= Level.CurrentLevel.virus.profit.spam.currentLevel; i++) {
-			result.AddRange(mssages[i-1]);
+			result.AddRange(messages[i-1]);
 		}
-		mssages = new List<string[]>() {mainData.thief1, mainData.thief2, mainData.thief3};
+		messages = new List<string[]>() {mainData.thief1, mainData.thief2, mainData.thief3};
 		for (int i = 1; i <= Level.CurrentLevel.virus.profit.theft.currentLevel; i++) {
-			result.AddRange(mssages[i-1]);
+			result.AddRange(messages[i-1]);
 		}
 		return result.ToArray();
 	}

@@ -115,8 +115,8 @@ public class LevelManager : MonoBehaviour
         {
             var scene = SceneManager.GetSceneByName(oldLevel.nameScene);
             // First throws if the reloaded scene has no root object with a LevelManager.
-            var _ = scene.GetRootGameObjects().First(obj => obj.GetComponent<LevelManager>() != null);
-            var nextLevelManager = _.GetComponent<LevelManager>();
+            var managerObject = scene.GetRootGameObjects().First(obj => obj.GetComponent<LevelManager>() != null);
+            var nextLevelManager = managerObject.GetComponent<LevelManager>();
             
             var configLevel = Config.ChapterConfig.SharedConfig.getLevelByChapterAndLevelIds(oldLevel.chapterId, oldLevel.levelId);
             var newLevel = Models.Level.initFromConfigLevel(oldLevel.chapterId, configLevel);
@@ -492,12 +492,12 @@ public class LevelManager : MonoBehaviour
         }
 	}
 
-    public void addInfectedMan (GameObject man, bool wasHeathing = false)
+    public void addInfectedMan (GameObject man, bool wasHealthing = false)
     {
         man.GetComponent<Man>().Type = TypeMan.infected;
 
         // Only a new infection adds to the level's count and shows the gained amount.
-        if (!wasHeathing)
+        if (!wasHealthing)
         {
             LevelUIManager.currentManager.showUpSumLabel(currentLevel.infectPhone());
         }
@@ -559,15 +559,15 @@ public class LevelManager : MonoBehaviour
         // use, each given this level's scene name.
         StartCoroutine(Utils.loadScene("Modification", true, () => {
             var scene = SceneManager.GetSceneByName("Modification");
-            var _ = scene.GetRootGameObjects().First(obj => obj.GetComponent<ModificationManager>() != null);
-            var modVC = _.GetComponent<ModificationManager>();
+            var managerObject = scene.GetRootGameObjects().First(obj => obj.GetComponent<ModificationManager>() != null);
+            var modVC = managerObject.GetComponent<ModificationManager>();
             modVC.sceneLevelName = currentLevel.nameScene;
             Utils.deactivateScene(SceneManager.GetSceneByName("Modification"), true);
         }));
         StartCoroutine(Utils.loadScene("PauseMenu", true, () => {
             var scene = SceneManager.GetSceneByName("PauseMenu");
-            var _ = scene.GetRootGameObjects().First(obj => obj.GetComponent<PauseMenuManager>() != null);
-            var pauseVC = _.GetComponent<PauseMenuManager>();
+            var managerObject = scene.GetRootGameObjects().First(obj => obj.GetComponent<PauseMenuManager>() != null);
+            var pauseVC = managerObject.GetComponent<PauseMenuManager>();
             pauseVC.sceneLevelName = currentLevel.nameScene;
             // The pause menu's restart calls back into this manager.
             pauseVC.restartLevel += restartLevel;
